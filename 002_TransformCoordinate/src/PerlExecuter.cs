@@ -1,0 +1,30 @@
+using System.Diagnostics;
+using System.IO;
+
+namespace TransformCoordinate
+{
+    public static class PerlExecuter
+    {
+        public static string ExecuteScript(string perlscript, string args)
+        {
+            // Runs the script with a fixed Perl install path and the script's own folder as
+            // working directory, so relative paths inside the script resolve next to it.
+            var start = new ProcessStartInfo(@"C:\Strawberry\perl\bin\perl.exe")
+            {
+                Arguments = string.Format(@"""{0}"" {1}", perlscript, args),
+                UseShellExecute = false,
+                RedirectStandardOutput = true, 
+                RedirectStandardError = true, 
+                CreateNoWindow = true, 
+                WorkingDirectory = Path.GetDirectoryName(perlscript)
+            };
+
+            var process = new Process { StartInfo = start };
+            process.Start();
+            process.WaitForExit();
+
+            // Only standard output is returned. Standard error is redirected but never read.
+            return process.StandardOutput.ReadToEnd();
+        }
+    }
+}
