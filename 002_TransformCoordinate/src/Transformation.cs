@@ -102,8 +102,9 @@ namespace TransformCoordinate
                 // The brace trim handles the leading { on the first part and the trailing } on the
                 // second part.
                 c.Position = Convert.ToDouble(values[1].Trim('{', '}'), CultureInfo.InvariantCulture);
-                // Keeps the key without quotes, e.g. N, as Direction.
-                c.Direction = values[0].Trim('"');
+                // Keeps the key without quotes or the first part's leading brace, e.g. N, as
+                // Direction.
+                c.Direction = values[0].Trim('{', '"');
                 return c;
             }
             return null;

@@ -12,8 +12,9 @@ namespace NMEA
     public class ComPort : SerialPort
     {
         /// <summary>
-        /// Signalled by the DataReceived handler and by StopThread; the reader thread blocks on it
-        /// so it reads only after data arrives or on shutdown.
+        /// Signalled by the DataReceived handler and by StopThread; the reader thread waits on it
+        /// at most 250 ms, so it reads when data arrives, on shutdown, and at least that often
+        /// anyway, since Mono's SerialPort never raises DataReceived.
         /// </summary>
         private AutoResetEvent gate = new AutoResetEvent(false);
         public delegate void MessageReceivedDelegate(string message);
@@ -54,8 +55,10 @@ namespace NMEA
             {
                 try
                 {
-                    gate.WaitOne();
-                    if (this.IsOpen && active)
+                    gate.WaitOne(250);
+                    // Mono's ReadExisting blocks while nothing is buffered, which would keep
+                    // Close from joining this thread, so it is called only when bytes wait.
+                    if (this.IsOpen && active && BytesToRead > 0)
                     {
                         // Prepends the unterminated tail of the previous read, so a sentence split
                         // across two reads is rejoined.

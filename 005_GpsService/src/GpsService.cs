@@ -64,8 +64,10 @@ namespace GpsService
             NetTcpBinding binding = new NetTcpBinding();
             host.AddServiceEndpoint(typeof(IGpsControl), binding, "net.tcp://localhost:9002/GpsService");
             // This second "mex" resolves against the net.tcp base address, so it does not clash
-            // with the HTTP one.
-            host.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), "mex");
+            // with the HTTP one. Mono cannot share port 9002 between two net.tcp endpoints (Open
+            // throws "Address already in use"), so there it is left out.
+            if (Type.GetType("Mono.Runtime") == null)
+                host.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), "mex");
 
             // The handler is attached before Open, so a fault raised while opening also triggers a
             // rebuild.
