@@ -25,6 +25,8 @@ public class GpsServiceTests
             using (var device = new GpsDevice())
             {
                 service.StartService();
+                // A first sentence keeps the port's 5 s watchdog quiet while the client connects.
+                device.Send(GpsDevice.Rmc);
                 var events = new BlockingCollection<object>();
                 var channel = new WcfChannel();
                 channel.OnGpggaEvent += events.Add;
