@@ -20,3 +20,5 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/8089) 2>/dev/null; then
   until (exec 3<>/dev/tcp/127.0.0.1/8089) 2>/dev/null; do sleep 0.2; done
 fi
 export http_proxy=http://127.0.0.1:8089
+# NuGet restores still go straight to the package source.
+export no_proxy=api.nuget.org
