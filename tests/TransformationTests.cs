@@ -1,3 +1,5 @@
+using System.IO;
+using System.Threading.Tasks;
 using TransformCoordinate;
 using Xunit;
 
@@ -12,6 +14,16 @@ public class TransformationTests
         var point = Transformation.WGS84ToTM35FIN(latitude, longitude);
         Assert.Equal(north, point.Latitude.Position, 2);
         Assert.Equal(east, point.Longitude.Position, 2);
+    }
+
+    [Fact]
+    public void ScriptOutputBeyondThePipeBufferIsRead()
+    {
+        string script = Path.GetTempFileName();
+        File.WriteAllText(script, "print STDERR 'w' x 100000; print 'x' x 100000;");
+        var run = Task.Run(() => PerlExecuter.ExecuteScript(script, ""));
+        Assert.True(run.Wait(10000), "the script stalled");
+        Assert.Equal(100000, run.Result.Length);
     }
 
     [Fact]

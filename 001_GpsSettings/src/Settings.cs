@@ -8,14 +8,16 @@ namespace GpsSettings {
 				try {
 					// A missing key or value yields null here, so the catch below supplies the
 					// default.
-					return Registry.LocalMachine.OpenSubKey("Software\\Renlevex\\GPSServer", false).GetValue("COMPORT").ToString();
+					using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Renlevex\\GPSServer", false))
+						return key.GetValue("COMPORT").ToString();
 				} catch {
 					return "COM4";
 				}
 			}
 			set {
 				// Throws if the key does not exist, since the setter never creates it.
-				Registry.LocalMachine.OpenSubKey("Software\\Renlevex\\GPSServer", true).SetValue("COMPORT", value);
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Renlevex\\GPSServer", true))
+					key.SetValue("COMPORT", value);
 			}
 		}
 	}

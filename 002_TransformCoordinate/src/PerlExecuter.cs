@@ -19,12 +19,16 @@ namespace TransformCoordinate
                 WorkingDirectory = Path.GetDirectoryName(perlscript)
             };
 
-            var process = new Process { StartInfo = start };
-            process.Start();
-            process.WaitForExit();
-
-            // Only standard output is returned. Standard error is redirected but never read.
-            return process.StandardOutput.ReadToEnd();
+            using (var process = new Process { StartInfo = start })
+            {
+                process.Start();
+                // Only standard output is returned. Standard error is drained unread in the
+                // background, and output is read before the wait, so no full pipe stalls the script.
+                process.BeginErrorReadLine();
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
         }
     }
 }

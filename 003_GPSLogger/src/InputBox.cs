@@ -53,6 +53,7 @@ namespace GPSLogger
             // input is overwritten even when the dialog is cancelled, so callers must check the
             // returned result before using it.
             input = textBox.Text;
+            inputBox.Dispose();
             return result;
         } 
     }

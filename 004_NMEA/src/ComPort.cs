@@ -114,7 +114,8 @@ namespace NMEA
             // active false and exits, letting Join return.
             active = false;
             gate.Set();
-            comReaderThread.Join();
+            // No thread runs when Open was never called or failed.
+            comReaderThread?.Join();
         }
 
     }

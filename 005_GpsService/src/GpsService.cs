@@ -69,11 +69,11 @@ namespace GpsService
             if (Type.GetType("Mono.Runtime") == null)
                 host.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), "mex");
 
-            // The handler is attached before Open, so a fault raised while opening also triggers a
-            // rebuild.
-            host.Faulted +=new EventHandler(host_Faulted);
-
             host.Open();
+
+            // The handler is attached after Open: a failed Open faults the host too, and a rebuild
+            // from there would fail the same way again and again, so that failure reaches the caller.
+            host.Faulted +=new EventHandler(host_Faulted);
         }
 
         /// <summary>
