@@ -12,7 +12,7 @@ public class ComPortNMEATests
         {
             var port = new ComPortNMEA(GpsDevice.Port);
             var events = new BlockingCollection<object>();
-            port.OnGPRMSReceived += events.Add;
+            port.OnGPRMCReceived += events.Add;
             port.OnGpsError += events.Add;
             port.Open();
             try

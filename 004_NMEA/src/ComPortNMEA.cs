@@ -18,7 +18,7 @@ namespace NMEA
         public delegate void GpsError(string message);
         
         public event GPGGAReceivedDelegate OnGPGGAReceived;
-        public event GPRMCReceivedDelegate OnGPRMSReceived;
+        public event GPRMCReceivedDelegate OnGPRMCReceived;
         public event GpsError OnGpsError;
         /// <summary>
         /// Restarted on every sentence; it fires only after 5000 ms with nothing received, and
@@ -196,9 +196,9 @@ namespace NMEA
                 GpsStatus = gps,
             };
 
-            if (OnGPRMSReceived != null)
+            if (OnGPRMCReceived != null)
             {
-                OnGPRMSReceived(item);
+                OnGPRMCReceived(item);
             }
         }
 

@@ -25,7 +25,7 @@ namespace WcfService
             port = new NMEA.ComPortNMEA(ComPort);
             port.OnMessageReceived += Port_OnMessageReceived;
             port.OnGPGGAReceived += Port_OnGPGGAReceived;
-            port.OnGPRMSReceived += Port_OnGPRMCReceived;
+            port.OnGPRMCReceived += Port_OnGPRMCReceived;
             port.OnGpsError += Port_OnGpsError;
             port.Open();
         }
@@ -37,7 +37,7 @@ namespace WcfService
             // Unhooked first, since the port's watchdog keeps firing after Close.
             port.OnMessageReceived -= Port_OnMessageReceived;
             port.OnGPGGAReceived -= Port_OnGPGGAReceived;
-            port.OnGPRMSReceived -= Port_OnGPRMCReceived;
+            port.OnGPRMCReceived -= Port_OnGPRMCReceived;
             port.OnGpsError -= Port_OnGpsError;
             port.Close();
             port = null;
