@@ -18,7 +18,7 @@ namespace NMEA
         {
             return;
         }
-        public void Trigg()
+        public void Trigger()
         {
             if (DataReceived != null)
             {
