@@ -71,12 +71,9 @@ namespace TransformCoordinate
             string[] values = result.Split(',');
             if (values.Length == 2)
             {
-                var x = values[0];
-                var y = values[1];
-
                 // The first part becomes Latitude and the second Longitude.
-                var longitude = this.ConvertJsonToCoordinate(y);
-                var latitude = this.ConvertJsonToCoordinate(x);
+                var longitude = this.ConvertJsonToCoordinate(values[1]);
+                var latitude = this.ConvertJsonToCoordinate(values[0]);
 
                 return new MapPoint()
                 {
@@ -118,12 +115,12 @@ namespace TransformCoordinate
             string[] values = nmeaFormat.Split(',');
             if (values.Length == 2)
             {
-                var positionA = values[0];
+                var position = values[0];
                 var direction = values[1];
 
                 // Works in milliseconds of arc. For 25.977287: 93518233.2 ms gives 25°, rest
                 // 3518233.2 gives 58', rest 38233.2 gives 38.2".
-                var doubleValue = double.Parse(positionA, CultureInfo.InvariantCulture) * 3600.0 * 1000.0;
+                var doubleValue = double.Parse(position, CultureInfo.InvariantCulture) * 3600.0 * 1000.0;
                 var degree = (int)Math.Truncate(doubleValue / 1000 / 60 / 60);
 
                 double rest = doubleValue - degree * 60 * 60 * 1000;
@@ -151,10 +148,9 @@ namespace TransformCoordinate
             string[] values = nmeaFormat.Split(',');
             if (values.Length == 2)
             {
-                var positionA = values[0];
-                var direction = values[1];
+                var position = values[0];
 
-                var doubleValue = double.Parse(positionA, CultureInfo.InvariantCulture) * 3600.0 * 1000.0;
+                var doubleValue = double.Parse(position, CultureInfo.InvariantCulture) * 3600.0 * 1000.0;
                 int d = (int)Math.Truncate(doubleValue / 1000 / 60 / 60);
 
                 double rest = doubleValue - d * 60 * 60 * 1000;
@@ -178,9 +174,9 @@ namespace TransformCoordinate
             string[] values = nmeaFormat.Split(',');
             if (values.Length == 2)
             {
-                var positionA = values[0];
+                var position = values[0];
 
-                var doubleValue = double.Parse(positionA, CultureInfo.InvariantCulture) * 60.0 * 60.0 * 1000.0;
+                var doubleValue = double.Parse(position, CultureInfo.InvariantCulture) * 60.0 * 60.0 * 1000.0;
                 int d = (int)Math.Truncate(doubleValue / 1000 / 60 / 60);
 
                 double rest = doubleValue - d * 60 * 60 * 1000;

@@ -226,7 +226,7 @@ namespace NMEA
                 {
                     // The altitude is converted only when the unit is metres and the value parses.
                     // Otherwise the raw field is passed through.
-                    alt = ConvertMeterToFeet(Convert.ToDouble(double.Parse(alt, System.Globalization.CultureInfo.InvariantCulture))).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    alt = ConvertMeterToFeet(double.Parse(alt, System.Globalization.CultureInfo.InvariantCulture)).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
